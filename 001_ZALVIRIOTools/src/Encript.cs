@@ -1,0 +1,79 @@
+using System;
+using System.Security.Cryptography;
+using System.IO;
+using System.Text;
+
+namespace ZALVIRIO.Tools
+{
+    public static class Encript
+    {
+        private static string StrKey
+        {
+            get { return "TRIPLEDES_KEY_BASE64_PLACEHOLDER"; }
+        }
+        private static string StrIV
+        {
+            get { return "TRIPLEDES_IV_BASE64_PLACEHOLDER"; }
+        }
+        public static string Desencriptar(string cadena)
+        {
+            byte[] InitVectorBytes = Convert.FromBase64String(StrIV);
+            byte[] keyBytes = Convert.FromBase64String(StrKey);
+            TripleDES cryptoService = new TripleDESCryptoServiceProvider();
+            ICryptoTransform decryptor = cryptoService.CreateDecryptor(keyBytes, InitVectorBytes);
+            MemoryStream msDecrypt = new MemoryStream(Convert.FromBase64String(cadena));
+            CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
+            StreamReader swDecrypt = new StreamReader(csDecrypt, true);
+            string strPlainData = swDecrypt.ReadToEnd();
+            return strPlainData;
+
+
+        }
+        public static string Desencriptar(byte[] cadena, byte[] Key, byte[] IV)
+        {
+            TripleDES cryptoService = new TripleDESCryptoServiceProvider();
+            ICryptoTransform decryptor = cryptoService.CreateDecryptor(Key, IV);
+            MemoryStream msDecrypt = new MemoryStream(cadena);
+            CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
+            StreamReader swDecrypt = new StreamReader(csDecrypt, true);
+            string strPlainData = swDecrypt.ReadToEnd();
+            return strPlainData;
+
+
+        }
+
+        public static string Encriptar(string cadena)
+        {
+            UTF8Encoding encoding = new UTF8Encoding();
+            byte[] baCadena = encoding.GetBytes(cadena);
+            TripleDESCryptoServiceProvider cryptoService = new TripleDESCryptoServiceProvider();
+            byte[] InitVectorBytes = Convert.FromBase64String(StrIV);
+            byte[] keyBytes = Convert.FromBase64String(StrKey);
+            ICryptoTransform encriptor = cryptoService.CreateEncryptor(keyBytes, InitVectorBytes);
+            MemoryStream msEncrypt = new MemoryStream();
+            CryptoStream csEncrypt = new CryptoStream(msEncrypt, encriptor, CryptoStreamMode.Write);
+            csEncrypt.Write(baCadena, 0, baCadena.Length);
+            csEncrypt.FlushFinalBlock();
+            byte[] baEncripted = msEncrypt.ToArray();
+            string strCadenaEncriptada = Convert.ToBase64String(baEncripted);
+            return strCadenaEncriptada;
+        }
+        public static byte[]  Encriptar(string cadena, out byte[] Key, out byte[] IV)
+        {
+            UTF8Encoding encoding = new UTF8Encoding();
+            byte[] baCadena = encoding.GetBytes(cadena);
+            TripleDESCryptoServiceProvider cryptoService = new TripleDESCryptoServiceProvider();
+            IV = cryptoService.IV;
+            Key = cryptoService.Key;
+            ICryptoTransform encriptor = cryptoService.CreateEncryptor(Key, IV);
+            MemoryStream msEncrypt = new MemoryStream();
+            CryptoStream csEncrypt = new CryptoStream(msEncrypt, encriptor, CryptoStreamMode.Write);
+            csEncrypt.Write(baCadena, 0, baCadena.Length);
+            csEncrypt.FlushFinalBlock();
+            byte[] baEncripted = msEncrypt.ToArray();
+           
+            return baEncripted;
+        }
+
+    }
+}
