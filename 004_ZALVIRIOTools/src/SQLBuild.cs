@@ -7,6 +7,7 @@ using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using ZALVIRIO.DataAccess;
 using System.Data;
+using ParameterInfo = ZALVIRIO.DataAccess.ParameterInfo;
 
 namespace ZALVIRIO.Tools
 {
