@@ -9,11 +9,11 @@ namespace ZALVIRIO.Tools
     {
         private static string StrKey
         {
-            get { return "TRIPLEDES_KEY_BASE64_PLACEHOLDER"; }
+            get { return "pLZXqFfKxpLlwNteoCzv8g9CHNE/04i7"; }
         }
         private static string StrIV
         {
-            get { return "TRIPLEDES_IV_BASE64_PLACEHOLDER"; }
+            get { return "6X5pBEP9Bj4="; }
         }
         public static string Desencriptar(string cadena)
         {
