@@ -59,8 +59,8 @@ namespace ZALVIRIO.DataAccess
 
         /// <summary>
         /// Returns "field,value" pairs for an INSERT, e.g. "INSERT INTO T (A,B) VALUES (1,2)" gives
-        /// entries pairing A with 1 and B with 2, with the opening parenthesis kept on the first
-        /// field and value. For an UPDATE it returns the raw pieces split on '=' with no pairing,
+        /// entries pairing A with 1 and B with 2, each list read from just inside its opening
+        /// parenthesis. For an UPDATE it returns the raw pieces split on '=' with no pairing,
         /// and null for any other statement.
         /// </summary>
         public string[] ObtenerCamposValores()
@@ -69,14 +69,14 @@ namespace ZALVIRIO.DataAccess
             string[] campos = null, valores = null;
             if (TipoSentencia.Equals("I"))
             {
-                desde = Sentencia.IndexOf("(");
+                desde = Sentencia.IndexOf("(") + 1;
                 hasta = Sentencia.IndexOf(")");
                 campos = Sentencia.Substring(desde, hasta - desde).Split(',');
 
                 // Searching again from just past the first ")" finds the VALUES list; the field
                 // and value lists must have the same count or indexing valores fails.
                 desde = hasta + 1;
-                desde = Sentencia.IndexOf("(", desde);
+                desde = Sentencia.IndexOf("(", desde) + 1;
                 hasta = Sentencia.IndexOf(")", desde);
                 valores = Sentencia.Substring(desde, hasta - desde).Split(',');
             }
@@ -107,14 +107,14 @@ namespace ZALVIRIO.DataAccess
 
             if (TipoSentencia.Equals("I"))
             {
-                // INTO and SET are matched case-sensitively, so lower-case keywords give -1 and
+                // INTO and UPDATE are matched case-sensitively, so lower-case keywords give -1 and
                 // the search starts near the beginning of the text.
                 pos = Sentencia.IndexOf("INTO") + 4;
 
             }
             else if (TipoSentencia.Equals("U"))
             {
-                pos = Sentencia.IndexOf("SET") + 3; 
+                pos = Sentencia.IndexOf("UPDATE") + 6; 
             }
             else if (TipoSentencia.Equals("D"))
             {
