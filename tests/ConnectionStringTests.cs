@@ -20,6 +20,9 @@ namespace ZALVIRIO.Tests
             ConnectionString integrated = ConnectionString.GetNewConnectionString("System.Data.SqlClient", "main", "DATA SOURCE=srv; initial catalog=ventas;Integrated Security=SSPI;User Id=ana");
             Assert.True(integrated.UseWindowsAutentication);
             Assert.Equal("Data Source=srv; Initial Catalog=ventas; Integrated Security=True", integrated.GetFullConnectionString());
+
+            ConnectionString notIntegrated = ConnectionString.GetNewConnectionString("System.Data.SqlClient", "main", "Data Source=srv;Initial Catalog=ventas;Integrated Security=false;User Id=ana;Password=a=b");
+            Assert.Equal("Data Source=srv; Initial Catalog=ventas; User Id=ana; Password=a=b", notIntegrated.GetFullConnectionString());
         }
 
         [Fact]
@@ -30,6 +33,7 @@ namespace ZALVIRIO.Tests
             Assert.Equal(":", oracle.ParameterSuffix);
             Assert.Equal("", oracle.DataBase);
             Assert.Equal("Data Source=orcl;  User Id=ana; Password=secreto ", oracle.GetFullConnectionString());
+            Assert.Equal("a=b", ConnectionString.GetNewConnectionString("System.Data.OracleClient", "ora", "Password=a=b").Password);
         }
 
         [Fact]

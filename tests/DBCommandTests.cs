@@ -40,6 +40,12 @@ namespace ZALVIRIO.Tests
             IDACommandExecution command = DBCommand.StoreProcedure("doble").AddParameter("n", DbType.Int32, 21).AddParameter("resultado");
             command.ExecuteNonQuery();
             Assert.Equal("42", command.GetParameterValue("resultado"));
+
+            DBConnection.OpenGlobalConnection();
+            command = DBCommand.StoreProcedure("doble").AddParameter("n", DbType.Int32, 4).AddParameter("resultado");
+            command.ExecuteNonQuery();
+            DBConnection.CloseGlobalConnection();
+            Assert.Equal("8", command.GetParameterValue("resultado"));
         }
 
         [Fact]

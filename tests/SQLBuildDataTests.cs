@@ -21,6 +21,18 @@ namespace ZALVIRIO.Tests
         public DateTime Alta { get; set; }
     }
 
+    [Table(Name = "mascota")]
+    public class Mascota
+    {
+        [Column(Name = "nombre", DbType = "String")]
+        public string Nombre { get; set; }
+        [Association(Name = "dueno")]
+        public Persona Dueno { get; set; }
+        public string Apodo { get; set; }
+        [Column(Name = "id", IsPrimaryKey = true, DbType = "Int32")]
+        public int Id { get; set; }
+    }
+
     public class SQLBuildDataTests
     {
         public SQLBuildDataTests()
@@ -63,6 +75,24 @@ namespace ZALVIRIO.Tests
         {
             SQLBuild.ExecuteInsertStatement(new Persona { Id = 5, Nombre = "Eva", FkPadre = 0, Alta = DateTime.MinValue });
             Assert.Equal(1L, DBCommand.SqlCommand("SELECT count(*) FROM persona WHERE id = 5 AND fkPadre IS NULL AND alta IS NULL").ExecuteScalar());
+        }
+
+        [Fact]
+        public void PropertiesWithoutColumnAreSkipped()
+        {
+            Db.Connect("mascota", "id integer primary key, nombre varchar(40)");
+            SQLBuild.ExecuteInsertStatement(new Mascota { Id = 1, Nombre = "Rex" });
+            SQLBuild.ExecuteInsertStatement(new Mascota { Id = 2, Nombre = "Tom" });
+            SQLBuild.ExecuteInsertStatement(new Mascota { Id = 3, Nombre = "Leo" });
+            SQLBuild.ExecuteUpdateStatement(new Mascota { Id = 1, Nombre = "Max" });
+            SQLBuild.ExecuteDeleteStatement(new Mascota { Id = 2 });
+
+            Mascota leo = SQLBuild.GetSingle<Mascota>(new Mascota(), "SELECT * FROM mascota WHERE id = 3");
+            Assert.Equal(3, leo.Id);
+            Assert.Equal("Leo", leo.Nombre);
+            List<Mascota> mascotas = SQLBuild.Get<Mascota>(new Mascota());
+            Assert.Equal(2, mascotas.Count);
+            Assert.Contains(mascotas, m => m.Id == 1 && m.Nombre == "Max");
         }
     }
 }

@@ -34,6 +34,20 @@ namespace ZALVIRIO.Tests
             Assert.Equal($"Update Linea SET  Codigo= {p}Codigo, Texto= {p}Texto  WHERE  Pedido = {p}Pedido AND Numero = {p}Numero", build.GetUpdateStatement(linea));
             Assert.Equal($"Delete From Linea  WHERE  Pedido = {p}Pedido AND Numero = {p}Numero", build.GetDeleteStatement(linea));
             Assert.Equal("Select Pedido,Numero,Codigo,Texto From Linea", build.GetSelectStatement(linea));
+
+            Mascota mascota = new Mascota();
+            Assert.Equal($"Insert Into mascota (nombre,id) Values ({p}nombre,{p}id)", build.GetInsertStatement(mascota));
+            Assert.Equal($"Update mascota SET  nombre= {p}nombre  WHERE  id = {p}id", build.GetUpdateStatement(mascota));
+            Assert.Equal($"Delete From mascota  WHERE  id = {p}id", build.GetDeleteStatement(mascota));
+            Assert.Equal("Select nombre,id From mascota", build.GetSelectStatement(mascota));
+        }
+
+        [Fact]
+        public void AlternateDatabaseKeepsTheMainParameters()
+        {
+            DBConnection.Connection = ConnectionString.GetNewConnectionString(DataBaseProviderType.SqlServer);
+            DBConnection.SetBdAlternativa(ConnectionString.GetNewConnectionString(DataBaseProviderType.Oracle));
+            Assert.Equal("Delete From Linea  WHERE  Pedido = @Pedido AND Numero = @Numero", new SQLBuild().GetDeleteStatement(new Linea()));
         }
 
         [Fact]

@@ -84,7 +84,7 @@ namespace ZALVIRIO.DataAccess
             {
                 // Unlike the other searches here, "Set" and "Where" are matched ignoring case;
                 // both must be present or Substring throws.
-                desde = Sentencia.IndexOf("Set", StringComparison.OrdinalIgnoreCase) + 2;
+                desde = Sentencia.IndexOf("Set", StringComparison.OrdinalIgnoreCase) + 3;
                 hasta = Sentencia.IndexOf("Where", StringComparison.OrdinalIgnoreCase);
                 campos = Sentencia.Substring(desde, hasta - desde).Replace(",", "").Split('=');                
             }

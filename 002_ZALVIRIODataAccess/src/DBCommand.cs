@@ -154,8 +154,6 @@ namespace ZALVIRIO.DataAccess
         public int ExecuteNonQuery()
         {
 			// While a global connection exists, the statement runs on it within GlobalTransaccion.
-			// Only CommandText and parameters are copied, so CommandType is left at the new
-			// command's default and stored procedures run as plain text.
 			if (DBConnection.GlobalConnection != null)
             {
 				DbCommand cmdGlobal = DBConnection.GlobalConnection.CreateCommand();
@@ -171,6 +169,9 @@ namespace ZALVIRIO.DataAccess
                 }
 
                 cmdGlobal.CommandText = _command.CommandText;
+                cmdGlobal.CommandType = _command.CommandType;
+                // GetParameterValue reads the output parameters from the command that ran.
+                _command = cmdGlobal;
                 return cmdGlobal.ExecuteNonQuery();
             }
             return DBConnection.Database.ExecuteNonQuery(_command);
@@ -227,7 +228,7 @@ namespace ZALVIRIO.DataAccess
 
         public string GetParameterValue(string pName)
         {
-            if (_command.Parameters[pName] == null)
+            if (!_command.Parameters.Contains(pName))
                 return string.Empty;
 
             // A parameter whose value is null throws here; DBNull gives an empty string.

@@ -42,14 +42,11 @@ namespace ZALVIRIO.DataAccess
 
         public static void SetBdAlternativa(ZALVIRIO.Tools.ConnectionString pConnection)
         {
-            // This also replaces Connection, so ParameterSuffix used by CommandMetadata comes from
-            // the alternate database from here on.
-            Connection = pConnection;
             // Create the DbProviderFactory and DbConnection.            
-            DbProviderFactory factory = DbProviderFactories.GetFactory(Connection.ProviderName);
+            DbProviderFactory factory = DbProviderFactories.GetFactory(pConnection.ProviderName);
 
             // Create the GenericDatabase object
-            BdAlternativa = new GenericDatabase(Connection.GetFullConnectionString(), factory);
+            BdAlternativa = new GenericDatabase(pConnection.GetFullConnectionString(), factory);
         }
 
         public static void OpenGlobalConnection()

@@ -159,7 +159,7 @@ namespace ZALVIRIO.Tools
             string tComponentName;
             foreach (string tComponent in tConnectionComponents)
             {
-                tComponentValue = tComponent.Split('=');
+                tComponentValue = tComponent.Split(new char[] { '=' }, 2);
                 // Only the key is lowercased and trimmed, so "Data Source", "DATA SOURCE" and "
                 // data source" all match. The value after '=' is stored as written, including any
                 // spaces.
@@ -182,8 +182,7 @@ namespace ZALVIRIO.Tools
                         break;
                     
                     case "integrated security":
-                        // Only the presence of the key is checked here; its value is not read.
-                        UseWindowsAutentication = true;
+                        UseWindowsAutentication = Array.IndexOf(new string[] { "true", "yes", "sspi" }, tComponentValue[1].Trim().ToLower()) >= 0;
                         break;
                 }
             }
@@ -254,7 +253,7 @@ namespace ZALVIRIO.Tools
             string tComponentName;
             foreach (string tComponent in tConnectionComponents)
             {
-                tComponentValue = tComponent.Split('=');
+                tComponentValue = tComponent.Split(new char[] { '=' }, 2);
                 switch (tComponentName=tComponentValue[0].ToLower().Trim())
                 {
                     case "data source":

@@ -39,16 +39,12 @@ namespace ZALVIRIO.Tools
                 if (item.MemberType == MemberTypes.Property)
                 {
                     attributes = new object[1];
-                    attributes = item.GetCustomAttributes(false);
-                    // The loop stops, and does not skip, at the first property that has no
-                    // attributes. Columns declared after such a property are never included, so
-                    // mapped properties must come before unmapped ones.
+                    attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
+                    // A property without a Column attribute is skipped.
                     if (attributes.Length <= 0)
                     {
-                        break;
+                        continue;
                     }
-                    // This assumes the first attribute on the property is a ColumnAttribute. Any
-                    // other attribute placed first makes this cast throw.
                     ColumnAttribute column = (ColumnAttribute)attributes[0];
 
                     if (attributes.Length != 0)
@@ -171,11 +167,11 @@ namespace ZALVIRIO.Tools
                 if (item.MemberType == MemberTypes.Property)
                 {
                     attributes = new object[1];
-                    attributes = item.GetCustomAttributes(false);
+                    attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                     if (attributes.Length <= 0)
                     {
-                        break;
+                        continue;
                     }
 
                     ColumnAttribute column = (ColumnAttribute)attributes[0];
@@ -255,11 +251,11 @@ namespace ZALVIRIO.Tools
                 if (item.MemberType == MemberTypes.Property)
                 {
                     attributes = new object[1];
-                    attributes = item.GetCustomAttributes(false);
+                    attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                     if (attributes.Length <= 0)
                     {
-                        break;
+                        continue;
                     }
 
                     ColumnAttribute column = (ColumnAttribute)attributes[0];
@@ -310,11 +306,11 @@ namespace ZALVIRIO.Tools
                 if (item.MemberType == MemberTypes.Property)
                 {
                     attributes = new object[1];
-                    attributes = item.GetCustomAttributes(false);
+                    attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                     if (attributes.Length <= 0)
                     {
-                        break;
+                        continue;
                     }
 
                     ColumnAttribute column = (ColumnAttribute)attributes[0];
@@ -372,10 +368,10 @@ namespace ZALVIRIO.Tools
                 if (item.MemberType == MemberTypes.Property)
                 {
                     attributes = new object[1];
-                    attributes = item.GetCustomAttributes(false);
+                    attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
                     if (attributes.Length <= 0)
                     {
-                        break;
+                        continue;
                     }
 
                     ColumnAttribute column = (ColumnAttribute)attributes[0];
@@ -404,11 +400,11 @@ namespace ZALVIRIO.Tools
                         if (item.MemberType == MemberTypes.Property)
                         {
                             attributes = new object[1];
-                            attributes = item.GetCustomAttributes(false);
+                            attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                             if (attributes.Length <= 0)
                             {
-                                break;
+                                continue;
                             }
 
                             ColumnAttribute column = (ColumnAttribute)attributes[0];
@@ -467,11 +463,11 @@ namespace ZALVIRIO.Tools
                         if (item.MemberType == MemberTypes.Property)
                         {
                             object[] attributes = new object[1];
-                            attributes = item.GetCustomAttributes(false);
+                            attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                             if (attributes.Length <= 0)
                             {
-                                break;
+                                continue;
                             }
 
                             ColumnAttribute column = (ColumnAttribute)attributes[0];
@@ -524,11 +520,11 @@ namespace ZALVIRIO.Tools
                         if (item.MemberType == MemberTypes.Property)
                         {
                             object[] attributes = new object[1];
-                            attributes = item.GetCustomAttributes(false);
+                            attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                             if (attributes.Length <= 0)
                             {
-                                break;
+                                continue;
                             }
 
                             ColumnAttribute column = (ColumnAttribute)attributes[0];
@@ -598,10 +594,12 @@ namespace ZALVIRIO.Tools
                         if (item.MemberType == MemberTypes.Property)
                         {
                             object[] attributes = new object[1];
-                            attributes = item.GetCustomAttributes(false);
-                            // Unlike the other readers, this has no length check. A property
-                            // without attributes throws IndexOutOfRangeException here instead of
-                            // ending the loop.
+                            attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
+                            if (attributes.Length <= 0)
+                            {
+                                continue;
+                            }
+
                             ColumnAttribute column = (ColumnAttribute)attributes[0];
 
                             for (int i = 0; i < dataReader.FieldCount; i++)
@@ -648,11 +646,11 @@ namespace ZALVIRIO.Tools
                         if (item.MemberType == MemberTypes.Property)
                         {
                             object[] attributes = new object[1];
-                            attributes = item.GetCustomAttributes(false);
+                            attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                             if (attributes.Length <= 0)
                             {
-                                break;
+                                continue;
                             }
 
                             ColumnAttribute column = (ColumnAttribute)attributes[0];
@@ -702,11 +700,11 @@ namespace ZALVIRIO.Tools
                 if (item.MemberType == MemberTypes.Property)
                 {
                     attributes = new object[1];
-                    attributes = item.GetCustomAttributes(false);
+                    attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                     if (attributes.Length <= 0)
                     {
-                        break;
+                        continue;
                     }
 
                     ColumnAttribute column = (ColumnAttribute)attributes[0];
@@ -764,10 +762,13 @@ namespace ZALVIRIO.Tools
                 if (item.MemberType == MemberTypes.Property)
                 {
                     attributes = new object[1];
-                    attributes = item.GetCustomAttributes(false);
+                    attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
-                    // This reads attributes[0] before any length check, so a property with no
-                    // attributes throws here instead of being skipped.
+                    if (attributes.Length <= 0)
+                    {
+                        continue;
+                    }
+
                     ColumnAttribute column = (ColumnAttribute)attributes[0];
 
                     // This text-only form leaves out identity columns but keeps discriminator
@@ -811,7 +812,12 @@ namespace ZALVIRIO.Tools
                 if (item.MemberType == MemberTypes.Property)
                 {
                     attributes = new object[1];
-                    attributes = item.GetCustomAttributes(false);
+                    attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
+
+                    if (attributes.Length <= 0)
+                    {
+                        continue;
+                    }
 
                     ColumnAttribute column = (ColumnAttribute)attributes[0];
 
@@ -867,11 +873,11 @@ namespace ZALVIRIO.Tools
                 if (item.MemberType == MemberTypes.Property)
                 {
                     attributes = new object[1];
-                    attributes = item.GetCustomAttributes(false);
+                    attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                     if (attributes.Length <= 0)
                     {
-                        break;
+                        continue;
                     }
 
                     ColumnAttribute column = (ColumnAttribute)attributes[0];
@@ -917,7 +923,12 @@ namespace ZALVIRIO.Tools
                 if (item.MemberType == MemberTypes.Property)
                 {
                     attributes = new object[1];
-                    attributes = item.GetCustomAttributes(false);
+                    attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
+
+                    if (attributes.Length <= 0)
+                    {
+                        continue;
+                    }
 
                     ColumnAttribute column = (ColumnAttribute)attributes[0];
 
