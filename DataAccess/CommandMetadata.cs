@@ -103,7 +103,7 @@ namespace ZALVIRIO.DataAccess
             int pos = 0;
             // The first identifier found after the keyword is taken as the table name; a
             // schema-qualified name yields only its first part.
-            Regex olderExpression = new Regex(@"[a-zA-Z_][a-zA-Z0-9_]*");
+            Regex identificador = new Regex(@"[a-zA-Z_][a-zA-Z0-9_]*");
 
             if (TipoSentencia.Equals("I"))
             {
@@ -127,7 +127,7 @@ namespace ZALVIRIO.DataAccess
                     pos = pos + 4;
             }
 
-            Match m = olderExpression.Match(Sentencia, pos);
+            Match m = identificador.Match(Sentencia, pos);
             if (m.Success)
                 return m.Value;
 

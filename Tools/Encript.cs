@@ -23,8 +23,8 @@ namespace ZALVIRIO.Tools
             ICryptoTransform decryptor = cryptoService.CreateDecryptor(keyBytes, InitVectorBytes);
             MemoryStream msDecrypt = new MemoryStream(Convert.FromBase64String(cadena));
             CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
-            StreamReader swDecrypt = new StreamReader(csDecrypt, true);
-            string strPlainData = swDecrypt.ReadToEnd();
+            StreamReader srDecrypt = new StreamReader(csDecrypt, true);
+            string strPlainData = srDecrypt.ReadToEnd();
             return strPlainData;
 
 
@@ -35,8 +35,8 @@ namespace ZALVIRIO.Tools
             ICryptoTransform decryptor = cryptoService.CreateDecryptor(Key, IV);
             MemoryStream msDecrypt = new MemoryStream(cadena);
             CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
-            StreamReader swDecrypt = new StreamReader(csDecrypt, true);
-            string strPlainData = swDecrypt.ReadToEnd();
+            StreamReader srDecrypt = new StreamReader(csDecrypt, true);
+            string strPlainData = srDecrypt.ReadToEnd();
             return strPlainData;
 
 

@@ -236,7 +236,7 @@ namespace ZALVIRIO.Tools
         /// <param name="objectClass">Entidad que sera eliminada de la base de datos</param>
         public static void ExecuteDeleteStatement(object objectClass)
         {
-            StringBuilder fields = new StringBuilder();
+            StringBuilder where = new StringBuilder();
 
             List<ParameterInfo> parameters = new List<ParameterInfo>();
 
@@ -264,13 +264,13 @@ namespace ZALVIRIO.Tools
                     // row in the table.
                     if (attributes.Length != 0 && column.IsPrimaryKey)
                     {
-                        if (fields.Length == 0)
+                        if (where.Length == 0)
                         {
-                            fields.Append(string.Format(" WHERE  {0} = {1}{2}", column.Name, parameterSuffix, column.Name));
+                            where.Append(string.Format(" WHERE  {0} = {1}{2}", column.Name, parameterSuffix, column.Name));
                         }
                         else
                         {
-                            fields.Append(string.Format(" AND {0} = {1}{2}", column.Name, parameterSuffix, column.Name));
+                            where.Append(string.Format(" AND {0} = {1}{2}", column.Name, parameterSuffix, column.Name));
                         }
 
                         // Key values are sent exactly as they are, without the
@@ -280,7 +280,7 @@ namespace ZALVIRIO.Tools
                 }
             }
 
-            DBCommand.SqlCommand(string.Format("Delete From {0} {1}", tableName, fields.ToString())).AddParameters(parameters).ExecuteNonQuery();
+            DBCommand.SqlCommand(string.Format("Delete From {0} {1}", tableName, where.ToString())).AddParameters(parameters).ExecuteNonQuery();
 
         }
 
@@ -860,7 +860,7 @@ namespace ZALVIRIO.Tools
         public string GetDeleteStatement(object objectClass)
         {
 
-            StringBuilder fields = new StringBuilder();
+            StringBuilder where = new StringBuilder();
 
             object[] attributes = new object[1];
             attributes = objectClass.GetType().GetCustomAttributes(false);
@@ -884,20 +884,20 @@ namespace ZALVIRIO.Tools
 
                     if (attributes.Length != 0 && column.IsPrimaryKey)
                     {
-                        if (fields.Length == 0)
+                        if (where.Length == 0)
                         {
-                            fields.Append(string.Format(" WHERE  {0} = {1}{2}", column.Name, parameterSuffix, column.Name));
+                            where.Append(string.Format(" WHERE  {0} = {1}{2}", column.Name, parameterSuffix, column.Name));
                         }
                         else
                         {
-                            fields.Append(string.Format(" AND {0} = {1}{2}", column.Name, parameterSuffix, column.Name));
+                            where.Append(string.Format(" AND {0} = {1}{2}", column.Name, parameterSuffix, column.Name));
                         }
                     }
                 }
             }
 
             // With no key column the text has no WHERE clause.
-            return string.Format("Delete From {0} {1}", tableName, fields.ToString());
+            return string.Format("Delete From {0} {1}", tableName, where.ToString());
         }
 
 
