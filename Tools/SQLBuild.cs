@@ -29,8 +29,7 @@ namespace ZALVIRIO.Tools
 
             List<ParameterInfo> parameters = new List<ParameterInfo>();
 
-            object[] attributes = new object[1];
-            attributes = objectClass.GetType().GetCustomAttributes(false);
+            object[] attributes = objectClass.GetType().GetCustomAttributes(false);
             // The entity type's first attribute must be a TableAttribute, or this cast throws.
             string tableName = ((TableAttribute)attributes[0]).Name;
 
@@ -38,7 +37,6 @@ namespace ZALVIRIO.Tools
             {
                 if (item.MemberType == MemberTypes.Property)
                 {
-                    attributes = new object[1];
                     attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
                     // A property without a Column attribute is skipped.
                     if (attributes.Length <= 0)
@@ -157,8 +155,7 @@ namespace ZALVIRIO.Tools
             List<ParameterInfo> parameters = new List<ParameterInfo>();
 
             string parameterSuffix = DBConnection.Connection.ParameterSuffix;
-            object[] attributes = new object[1];
-            attributes = objectClass.GetType().GetCustomAttributes(false);
+            object[] attributes = objectClass.GetType().GetCustomAttributes(false);
 
             string tableName = ((TableAttribute)attributes[0]).Name;
 
@@ -166,7 +163,6 @@ namespace ZALVIRIO.Tools
             {
                 if (item.MemberType == MemberTypes.Property)
                 {
-                    attributes = new object[1];
                     attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                     if (attributes.Length <= 0)
@@ -240,8 +236,7 @@ namespace ZALVIRIO.Tools
 
             List<ParameterInfo> parameters = new List<ParameterInfo>();
 
-            object[] attributes = new object[1];
-            attributes = objectClass.GetType().GetCustomAttributes(false);
+            object[] attributes = objectClass.GetType().GetCustomAttributes(false);
             string tableName = ((TableAttribute)attributes[0]).Name;
 
             string parameterSuffix = DBConnection.Connection.ParameterSuffix;
@@ -250,7 +245,6 @@ namespace ZALVIRIO.Tools
             {
                 if (item.MemberType == MemberTypes.Property)
                 {
-                    attributes = new object[1];
                     attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                     if (attributes.Length <= 0)
@@ -296,8 +290,7 @@ namespace ZALVIRIO.Tools
         {
             StringBuilder fields = new StringBuilder();
 
-            object[] attributes = new object[1];
-            attributes = objectClass.GetType().GetCustomAttributes(false);
+            object[] attributes = objectClass.GetType().GetCustomAttributes(false);
 
             string tableName = ((TableAttribute)attributes[0]).Name;
 
@@ -305,7 +298,6 @@ namespace ZALVIRIO.Tools
             {
                 if (item.MemberType == MemberTypes.Property)
                 {
-                    attributes = new object[1];
                     attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                     if (attributes.Length <= 0)
@@ -354,12 +346,11 @@ namespace ZALVIRIO.Tools
         public static List<T> Get<T>(object objectClass, bool usarBdAlterna) where T : class, new()
         {
             List<T> list = new List<T>();
-            T entity = new T();
+            T entity;
 
             StringBuilder fields = new StringBuilder();
 
-            object[] attributes = new object[1];
-            attributes = objectClass.GetType().GetCustomAttributes(false);
+            object[] attributes = objectClass.GetType().GetCustomAttributes(false);
 
             string tableName = ((TableAttribute)attributes[0]).Name;
 
@@ -367,7 +358,6 @@ namespace ZALVIRIO.Tools
             {
                 if (item.MemberType == MemberTypes.Property)
                 {
-                    attributes = new object[1];
                     attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
                     if (attributes.Length <= 0)
                     {
@@ -399,7 +389,6 @@ namespace ZALVIRIO.Tools
                     {
                         if (item.MemberType == MemberTypes.Property)
                         {
-                            attributes = new object[1];
                             attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                             if (attributes.Length <= 0)
@@ -448,7 +437,7 @@ namespace ZALVIRIO.Tools
         public static List<T> Get<T>(object objectClass, string sql) where T : class, new()
         {
             List<T> list = new List<T>();
-            T entity = new T();
+            T entity;
 
             // Runs the given SQL as it is, with no parameters, so all values must already be part
             // of the text. objectClass is not used.
@@ -462,8 +451,7 @@ namespace ZALVIRIO.Tools
                     {
                         if (item.MemberType == MemberTypes.Property)
                         {
-                            object[] attributes = new object[1];
-                            attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
+                            object[] attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                             if (attributes.Length <= 0)
                             {
@@ -507,7 +495,7 @@ namespace ZALVIRIO.Tools
         public static List<T> Get<T>(object objectClass, string sql, bool usarBdAlterna) where T : class, new()
         {
             List<T> list = new List<T>();
-            T entity = new T();
+            T entity;
 
             using (IDataReader dataReader = DBCommand.SqlCommand(sql, usarBdAlterna).ExecuteReader(usarBdAlterna))
             {
@@ -519,8 +507,7 @@ namespace ZALVIRIO.Tools
                     {
                         if (item.MemberType == MemberTypes.Property)
                         {
-                            object[] attributes = new object[1];
-                            attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
+                            object[] attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                             if (attributes.Length <= 0)
                             {
@@ -588,13 +575,11 @@ namespace ZALVIRIO.Tools
             {
                 if (dataReader.Read())
                 {
-                    entity = new T();
                     foreach (MemberInfo item in entity.GetType().GetMembers())
                     {
                         if (item.MemberType == MemberTypes.Property)
                         {
-                            object[] attributes = new object[1];
-                            attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
+                            object[] attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
                             if (attributes.Length <= 0)
                             {
                                 continue;
@@ -640,13 +625,11 @@ namespace ZALVIRIO.Tools
             {
                 if (dataReader.Read())
                 {
-                    entity = new T();
                     foreach (MemberInfo item in entity.GetType().GetMembers())
                     {
                         if (item.MemberType == MemberTypes.Property)
                         {
-                            object[] attributes = new object[1];
-                            attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
+                            object[] attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                             if (attributes.Length <= 0)
                             {
@@ -689,8 +672,7 @@ namespace ZALVIRIO.Tools
 
             List<ParameterInfo> parameters = new List<ParameterInfo>();
 
-            object[] attributes = new object[1];
-            attributes = objectClass.GetType().GetCustomAttributes(false);
+            object[] attributes = objectClass.GetType().GetCustomAttributes(false);
 
             string tableName = ((TableAttribute)attributes[0]).Name;
             string parameterSuffix = DBConnection.Connection.ParameterSuffix;
@@ -699,7 +681,6 @@ namespace ZALVIRIO.Tools
             {
                 if (item.MemberType == MemberTypes.Property)
                 {
-                    attributes = new object[1];
                     attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                     if (attributes.Length <= 0)
@@ -752,8 +733,7 @@ namespace ZALVIRIO.Tools
             StringBuilder fields = new StringBuilder();
             StringBuilder values = new StringBuilder();
 
-            object[] attributes = new object[1];
-            attributes = objectClass.GetType().GetCustomAttributes(false);
+            object[] attributes = objectClass.GetType().GetCustomAttributes(false);
 
             string tableName = ((TableAttribute)attributes[0]).Name;
 
@@ -761,7 +741,6 @@ namespace ZALVIRIO.Tools
             {
                 if (item.MemberType == MemberTypes.Property)
                 {
-                    attributes = new object[1];
                     attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                     if (attributes.Length <= 0)
@@ -801,8 +780,7 @@ namespace ZALVIRIO.Tools
             StringBuilder fields = new StringBuilder();
             StringBuilder where = new StringBuilder();
 
-            object[] attributes = new object[1];
-            attributes = objectClass.GetType().GetCustomAttributes(false);
+            object[] attributes = objectClass.GetType().GetCustomAttributes(false);
 
             string tableName = ((TableAttribute)attributes[0]).Name;
             string parameterSuffix = DBConnection.Connection.ParameterSuffix;
@@ -811,7 +789,6 @@ namespace ZALVIRIO.Tools
             {
                 if (item.MemberType == MemberTypes.Property)
                 {
-                    attributes = new object[1];
                     attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                     if (attributes.Length <= 0)
@@ -862,8 +839,7 @@ namespace ZALVIRIO.Tools
 
             StringBuilder where = new StringBuilder();
 
-            object[] attributes = new object[1];
-            attributes = objectClass.GetType().GetCustomAttributes(false);
+            object[] attributes = objectClass.GetType().GetCustomAttributes(false);
 
             string tableName = ((TableAttribute)attributes[0]).Name;
             string parameterSuffix = DBConnection.Connection.ParameterSuffix;
@@ -872,7 +848,6 @@ namespace ZALVIRIO.Tools
             {
                 if (item.MemberType == MemberTypes.Property)
                 {
-                    attributes = new object[1];
                     attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                     if (attributes.Length <= 0)
@@ -913,8 +888,7 @@ namespace ZALVIRIO.Tools
 
             StringBuilder fields = new StringBuilder();
 
-            object[] attributes = new object[1];
-            attributes = objectClass.GetType().GetCustomAttributes(false);
+            object[] attributes = objectClass.GetType().GetCustomAttributes(false);
 
             string tableName = ((TableAttribute)attributes[0]).Name;
 
@@ -922,7 +896,6 @@ namespace ZALVIRIO.Tools
             {
                 if (item.MemberType == MemberTypes.Property)
                 {
-                    attributes = new object[1];
                     attributes = item.GetCustomAttributes(typeof(ColumnAttribute), false);
 
                     if (attributes.Length <= 0)
