@@ -163,7 +163,7 @@ namespace ZALVIRIO.DataAccess
                 // to only one collection at a time.
                 while (_command.Parameters.Count > 0)
                 {
-                    DbParameter par = (DbParameter)_command.Parameters[0];
+                    DbParameter par = _command.Parameters[0];
                     _command.Parameters.RemoveAt(0);
                     cmdGlobal.Parameters.Add(par);
                 }

@@ -23,8 +23,7 @@ namespace ZALVIRIO.DataAccess
         public static void SetDefaultConnectionString(string connectionString, string dataProvider)
         {
             // Create the DbProviderFactory and DbConnection.
-            String provider = dataProvider.ToString();
-            DbProviderFactory factory = DbProviderFactories.GetFactory(provider);
+            DbProviderFactory factory = DbProviderFactories.GetFactory(dataProvider);
 
             // Create the GenericDatabase object
             Database = new GenericDatabase(connectionString, factory);

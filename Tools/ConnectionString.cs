@@ -156,14 +156,13 @@ namespace ZALVIRIO.Tools
             // matches no case and is ignored.
             string[] tConnectionComponents = pConnectionString.Split(';');
             string[] tComponentValue;
-            string tComponentName;
             foreach (string tComponent in tConnectionComponents)
             {
                 tComponentValue = tComponent.Split(new char[] { '=' }, 2);
                 // Only the key is lowercased and trimmed, so "Data Source", "DATA SOURCE" and "
                 // data source" all match. The value after '=' is stored as written, including any
                 // spaces.
-                switch (tComponentName=tComponentValue[0].ToLower().Trim())
+                switch (tComponentValue[0].ToLower().Trim())
                 {
                     case "data source":
                         Server = tComponentValue[1];
@@ -250,11 +249,10 @@ namespace ZALVIRIO.Tools
             // initial catalog and integrated security, are skipped, so DataBase stays empty.
             string[] tConnectionComponents = pConnectionString.Split(';');
             string[] tComponentValue;
-            string tComponentName;
             foreach (string tComponent in tConnectionComponents)
             {
                 tComponentValue = tComponent.Split(new char[] { '=' }, 2);
-                switch (tComponentName=tComponentValue[0].ToLower().Trim())
+                switch (tComponentValue[0].ToLower().Trim())
                 {
                     case "data source":
                         Server = tComponentValue[1];

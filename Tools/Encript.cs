@@ -24,8 +24,7 @@ namespace ZALVIRIO.Tools
             MemoryStream msDecrypt = new MemoryStream(Convert.FromBase64String(cadena));
             CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
             StreamReader srDecrypt = new StreamReader(csDecrypt, true);
-            string strPlainData = srDecrypt.ReadToEnd();
-            return strPlainData;
+            return srDecrypt.ReadToEnd();
 
 
         }
@@ -36,8 +35,7 @@ namespace ZALVIRIO.Tools
             MemoryStream msDecrypt = new MemoryStream(cadena);
             CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
             StreamReader srDecrypt = new StreamReader(csDecrypt, true);
-            string strPlainData = srDecrypt.ReadToEnd();
-            return strPlainData;
+            return srDecrypt.ReadToEnd();
 
 
         }
@@ -54,9 +52,7 @@ namespace ZALVIRIO.Tools
             CryptoStream csEncrypt = new CryptoStream(msEncrypt, encriptor, CryptoStreamMode.Write);
             csEncrypt.Write(baCadena, 0, baCadena.Length);
             csEncrypt.FlushFinalBlock();
-            byte[] baEncripted = msEncrypt.ToArray();
-            string strCadenaEncriptada = Convert.ToBase64String(baEncripted);
-            return strCadenaEncriptada;
+            return Convert.ToBase64String(msEncrypt.ToArray());
         }
         public static byte[]  Encriptar(string cadena, out byte[] Key, out byte[] IV)
         {
@@ -70,9 +66,7 @@ namespace ZALVIRIO.Tools
             CryptoStream csEncrypt = new CryptoStream(msEncrypt, encriptor, CryptoStreamMode.Write);
             csEncrypt.Write(baCadena, 0, baCadena.Length);
             csEncrypt.FlushFinalBlock();
-            byte[] baEncripted = msEncrypt.ToArray();
-           
-            return baEncripted;
+            return msEncrypt.ToArray();
         }
 
     }
